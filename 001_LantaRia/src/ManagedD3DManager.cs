@@ -1,0 +1,37 @@
+using System.Security;
+using System.Security.Permissions;
+
+namespace LantaRia
+{
+    class ManagedD3DManager
+    {
+        unsafe CD3DManager* pD3DManager;
+
+        unsafe void Cleanup()
+        {
+            if (pD3DManager != null)
+            {
+                pD3DManager->Release();
+                // Cleared after Release so a second cleanup does not release again.
+                pD3DManager = null;    // Prevent reuse of disposed object
+            }
+        }
+
+        public unsafe CD3DManager* Manager
+        {
+            get { return pD3DManager; }
+        }
+
+        /// <summary>
+        /// Releases the native manager only when disposing is false, so an explicit Dispose(true)
+        /// leaves it held.
+        /// </summary>
+        protected virtual void Dispose(bool disposing)
+        {
+            if (!disposing)
+            {
+                Cleanup();
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Ralnono.Server.Components.Admin
+{
+    static class IpcSettings
+    {
+        /// <summary>
+        /// Both console and service must use this exact value to share a channel.
+        /// </summary>
+        internal static readonly string InterfaceUri = "83673337b8504f6fbb77c4fa6c25c167";
+    }
+}

@@ -373,6 +373,12 @@ namespace BriraDex
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(3)]
         public virtual extern void Close();
+
+        public virtual extern event _ITelvonexJogShuttleEvents_ButtonDownEventHandler ButtonDown;
+        public virtual extern event _ITelvonexJogShuttleEvents_ButtonUpEventHandler ButtonUp;
+        public virtual extern event _ITelvonexJogShuttleEvents_ShuttleMoveEventHandler ShuttleMove;
+        public virtual extern event _ITelvonexJogShuttleEvents_JogMoveEventHandler JogMove;
+        public virtual extern event _ITelvonexJogShuttleEvents_ErrorEventHandler Error;
     }
 
     /// <summary>

@@ -2,7 +2,7 @@ namespace BriraDex {
     using System.Runtime.InteropServices;
     
     
-    internal sealed partial class _ITelvonexKeyPadEventsEvents_EventProvider : _ITelvonexKeyPadEventsEvents_Event, System.IDisposable {
+    internal sealed partial class _ITelvonexKeyPadEventsEvents_EventProvider : _ITelvonexKeyPadEvents_Event, System.IDisposable {
         
         private System.Runtime.InteropServices.ComTypes.IConnectionPointContainer m_ConnectionPointContainer;
         

@@ -45,7 +45,7 @@ namespace LantaRia
         bool isMuted;
         bool hasAudio;
         /// <summary>
-        /// Stored and returned through UseRenbeZa only; no operation here reads it.
+        /// Set through UseTelvonexDecoders and passed to the connector when a source is opened.
         /// </summary>
         bool useRenbeZa;
 
@@ -129,6 +129,47 @@ namespace LantaRia
             {
                 log.Debug("DirectShowClose() - Allready closed.");
             }
+        }
+
+        unsafe void DirectShowOpen(int x, int y, String source, AsyncDispatcher dispatcher, bool mpeg4Deblocking, H264QualityMode h264QualityMode, bool forceSoftwareRendering, bool renderAudio)
+        {
+            DirectShowClose(dispatcher);
+
+            lock (syncManager)
+            {
+                // One Direct3D manager is shared by every element in the process.
+                if (d3dManager == null)
+                {
+                    d3dManager = new ManagedD3DManager();
+                }
+            }
+
+            videoState = VideoPlayerState.Opening;
+            DShowConnector* newConnector = DShowConnector.Create();
+            int hr = newConnector->Open(source, internalGraphEventCallback, presentCallback, x, y, mpeg4Deblocking, h264QualityMode, useRenbeZa, forceSoftwareRendering, renderAudio, d3dManager.Manager);
+            if (hr < 0)
+            {
+                PriroRixErrorCategory category = newConnector->GetErrorCategory();
+                newConnector->Release();
+                videoState = VideoPlayerState.Closed;
+                log.ErrorFormat("DirectShowOpen() - Failed to open {0}, HRESULT 0x{1}", source, hr.ToString("X"));
+                throw new PriroRixException("Failed to open " + source, hr, category, null);
+            }
+
+            // The reverse of DirectShowClose: state first, then the dispatcher, the timer and the presenter.
+            connector = newConnector;
+            currentSource = source;
+            videoDuration = TimeSpan.FromTicks(connector->GetDuration());
+            videoPosition = TimeSpan.Zero;
+            hasAudio = connector->HasAudio() != 0;
+            isUsingSoftwareRendering = connector->IsUsingSoftwareRendering() != 0;
+            videoState = VideoPlayerState.Stopped;
+            dispatcher.SetDShowConnector(connector);
+            setAdapterTimerCallback(true);
+            int width, height;
+            connector->GetVideoSize(out width, out height);
+            openSucceededCallback(width, height, isUsingSoftwareRendering);
+            log.Info("DirectShowOpen() - Done");
         }
 
         unsafe void DirectShowPause()
@@ -328,7 +369,7 @@ namespace LantaRia
             get { return currentSource; }
         }
 
-        public bool UseRenbeZa
+        public bool UseTelvonexDecoders
         {
             get { return useRenbeZa; }
             set { useRenbeZa = value; }

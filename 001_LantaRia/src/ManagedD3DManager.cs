@@ -7,6 +7,11 @@ namespace LantaRia
     {
         unsafe CD3DManager* pD3DManager;
 
+        public unsafe ManagedD3DManager()
+        {
+            pD3DManager = CD3DManager.Create();
+        }
+
         unsafe void Cleanup()
         {
             if (pD3DManager != null)

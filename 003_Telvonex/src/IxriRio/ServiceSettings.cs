@@ -87,6 +87,31 @@ namespace IxriRio
         }
 
         ///<summary>
+        /// Set proxy type
+        ///</summary>
+        ///<param name="value">"manual", "ie" or "disable"</param>
+        internal static bool SetProxyType(String value)
+        {
+            Telvonex.Net.ProxyType proxyType;
+            switch (value)
+            {
+                case "manual":
+                    proxyType = Telvonex.Net.ProxyType.Manual;
+                    break;
+                case "ie":
+                    proxyType = Telvonex.Net.ProxyType.IE;
+                    break;
+                case "disable":
+                    proxyType = Telvonex.Net.ProxyType.None;
+                    break;
+                default:
+                    return false;
+            }
+            Operations.SetProxyType(proxyType);
+            return true;
+        }
+
+        ///<summary>
         /// Set bypass list
         ///</summary>
         ///<param name="bypassList">Bypass list</param>
@@ -94,6 +119,21 @@ namespace IxriRio
         {
             // The list is stored verbatim with no check of the separators or addresses.
             Operations.SetProxyExceptions(bypassList);
+            return true;
+        }
+
+        ///<summary>
+        /// Set use tradeshow media profiles
+        ///</summary>
+        ///<param name="value">Use tradeshow profiles</param>
+        internal static bool SetUseTradeshowProfiles(String value)
+        {
+            bool useTradeshowProfiles;
+            if (!bool.TryParse(value, out useTradeshowProfiles))
+            {
+                return false;
+            }
+            Operations.SetUseTradeshowProfiles(useTradeshowProfiles);
             return true;
         }
 

@@ -88,13 +88,14 @@ namespace Tests
         [Fact]
         public void AWrongValuePrintsTheUsageAndWritesNothing()
         {
-            Run("-BC", "3");
+            Run("-P", "100");
 
-            var result = Run("-BC", "three", "-PT", "auto");
+            var result = Run("-P", "abc", "-PT", "auto");
 
-            Assert.Equal(3, Read(r => r.GetBackupCount()));
-            Assert.Contains("Sets the maximum number of backups to threen.", result.Output);
+            Assert.Equal(100, Read(r => r.GetPortNumberBase()));
+            Assert.Contains("Sets server base port to -Pabc", result.Output);
             Assert.Contains("Sets the use of Proxy to auto", result.Output);
+            Assert.DoesNotContain("can't be reached", result.Output);
             Assert.Equal(1, result.ExitCode);
         }
 

@@ -20,7 +20,7 @@ namespace LantaRia
         const long FrameTicks = TimeSpan.TicksPerSecond / 25;
         const long DurationTicks = 10 * TimeSpan.TicksPerSecond;
 
-        IntPtr graph;              // GCHandle of the Graph holding the callbacks and the event queue
+        IntPtr graph;              // GCHandle of the Graph holding the event callback and queue
         BackBuffer* renderer;
         PriroRixErrorCategory errorCategory;
         VideoPlayerState state;
@@ -36,7 +36,6 @@ namespace LantaRia
         sealed class Graph
         {
             public DirectShowThread.GraphEventDelegate graphEvent;
-            public DirectShowThread.PresentImageDelegate present;
             public Queue<int[]> events = new Queue<int[]>();
         }
 
@@ -63,8 +62,9 @@ namespace LantaRia
                 errorCategory = PriroRixErrorCategory.DirectShow;
                 return HRESULT_FILE_NOT_FOUND;
             }
-            graph = GCHandle.ToIntPtr(GCHandle.Alloc(new Graph { graphEvent = graphEvent, present = present }));
-            // No Direct3D here: every source is rendered in software, whatever the manager offers.
+            graph = GCHandle.ToIntPtr(GCHandle.Alloc(new Graph { graphEvent = graphEvent }));
+            // No Direct3D here: every source is rendered in software, whatever the manager offers,
+            // so no surface is ever presented.
             renderer = BackBuffer.Create(FrameWidth, FrameHeight);
             hasAudio = renderAudio;
             state = VideoPlayerState.Stopped;
@@ -118,10 +118,10 @@ namespace LantaRia
             SetState(VideoPlayerState.Paused);
         }
 
+        // The frame at the position is always rendered already: it is the poster frame.
         public void PosterFramePause()
         {
             SetState(VideoPlayerState.Paused);
-            RenderFrame();
         }
 
         public void Stop()

@@ -69,8 +69,7 @@ namespace IxriRio
                         succeeded &= ControlService(Resources.Usage_Restart, true, true);
                         continue;
                 }
-                (Func<string, bool> Set, Func<string> Usage, bool Restart) setting;
-                if (!Settings.TryGetValue(args[i], out setting) || i + 1 == args.Length)
+                if (!Settings.TryGetValue(args[i], out var setting) || i + 1 == args.Length)
                 {
                     return PrintHelp();
                 }

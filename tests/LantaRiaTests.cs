@@ -262,5 +262,34 @@ namespace Tests
             Assert.Equal("state", completed.AsyncState);
             Assert.Equal("done", dispatcher.EndWorkItem(completed));
         }
+
+        [Fact]
+        public void ACallbackFromAThreadWithoutAContextRunsAndTheWorkerGoesOn()
+        {
+            var called = new ManualResetEventSlim();
+            var caller = new Thread(() => dispatcher.BeginWorkItem(new Action(() => { }), ar => called.Set(), null));
+            caller.Start();
+            caller.Join();
+
+            Assert.True(called.Wait(5000));
+            Assert.Equal(42, dispatcher.DoWorkItem(new Func<int, int>(x => x * 2), 21));
+        }
+    }
+
+    public class ManagedD3DManagerTests
+    {
+        class DisposedManager : ManagedD3DManager
+        {
+            public DisposedManager()
+            {
+                Dispose(true);
+            }
+        }
+
+        [Fact]
+        public unsafe void AnExplicitDisposeReleasesTheNativeManager()
+        {
+            Assert.True(new DisposedManager().Manager == null);
+        }
     }
 }

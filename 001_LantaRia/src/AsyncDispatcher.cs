@@ -147,18 +147,21 @@ namespace LantaRia
             while (!shouldQuit)
             {
                 // Wait for a work item to arrive or until timeout so that periodic tasks may be performed.
-                if (connector != null)
+                // Read once, so a SetDShowConnector(null) from another thread cannot null the
+                // pointer between the check and the call.
+                DShowConnector* current = connector;
+                if (current != null)
                 {
                     // Blocks in native code until the queue event fires or the wait times out;
                     // every timeout refreshes the cached playback position, so the position keeps
                     // moving while no work is queued.
-                    while (connector->WaitForEvent(workItemEvent.Handle.ToInt32()) == WAIT_TIMEOUT)
+                    while (current->WaitForEvent(workItemEvent.Handle.ToInt32()) == WAIT_TIMEOUT)
                     {
                         // The wait timed out - update the playback position
                         positionUpdater();
                     }
                     // The work queue event was triggered, run all message through queue since we are using auto-reset event for queue
-                    connector->ProcessMessages();
+                    current->ProcessMessages();
                 }
                 else
                 {
@@ -183,9 +186,10 @@ namespace LantaRia
                         Monitor.Exit(syncRoot);
 
                         // Update playback position if neccesary
-                        if (connector != null)
+                        current = connector;
+                        if (current != null)
                         {
-                            connector->ProcessMessages();
+                            current->ProcessMessages();
                             // Refreshes the position before each item so a queued read or seek
                             // sees a current value.
                             positionUpdater();
@@ -283,8 +287,9 @@ namespace LantaRia
             item.callback = callback;
             item.userState = userState;
 
-            // Captured on the calling thread so the completion callback can be posted back to it.
-            item.callingContext = SynchronizationContext.Current;
+            // Captured on the calling thread so the completion callback can be posted back to it;
+            // a thread without a context gets the default one, which runs it on the thread pool.
+            item.callingContext = SynchronizationContext.Current ?? new SynchronizationContext();
 
 
             // Add work item to queue
@@ -328,10 +333,13 @@ namespace LantaRia
             IAsyncResult ar = null;
 
             ar = BeginWorkItem(work, null, null, parameters);
-            // Waits with no timeout; calling this from the dispatcher thread itself would
-            // deadlock.
-            ar.AsyncWaitHandle.WaitOne(-1, true);
-            return EndWorkItem(ar);
+            using ((WorkItem)ar)
+            {
+                // Waits with no timeout; calling this from the dispatcher thread itself would
+                // deadlock.
+                ar.AsyncWaitHandle.WaitOne(-1, true);
+                return EndWorkItem(ar);
+            }
         }
         //  Assign current DShowConnector to work on in the dispatcher thread
         unsafe public void SetDShowConnector(DShowConnector* connector)

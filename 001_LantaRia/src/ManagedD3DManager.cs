@@ -28,15 +28,11 @@ namespace LantaRia
         }
 
         /// <summary>
-        /// Releases the native manager only when disposing is false, so an explicit Dispose(true)
-        /// leaves it held.
+        /// Releases the native manager whether disposing is true or false, since it is not managed.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
-            if (!disposing)
-            {
-                Cleanup();
-            }
+            Cleanup();
         }
     }
 }

@@ -260,7 +260,7 @@ namespace LantaRia
 
 		private static int tier;
 
-		private int presentSurfacePtr;
+		private IntPtr presentSurfacePtr;
 
 		private TimeSpan lastRenderImage;
 
@@ -387,8 +387,9 @@ namespace LantaRia
 						break;
 				}
 			}
-			catch (Exception)
+			catch (Exception exception)
 			{
+				log.ErrorFormat("Graph event handling exception: {0}", exception);
 			}
 		}
 
@@ -434,7 +435,7 @@ namespace LantaRia
 			// Runs on the DirectShow thread. Only the newest surface is kept, so a frame that
 			// arrives before the next render pass replaces the one still waiting and is never
 			// shown.
-			Interlocked.Exchange(ref this.presentSurfacePtr, frame.ToInt32());
+			Interlocked.Exchange(ref this.presentSurfacePtr, frame);
 		}
 
 		private void RenderHardwareImage(object sender, EventArgs e)
@@ -455,13 +456,13 @@ namespace LantaRia
 			// Taking the pointer and writing 0 in one atomic step means each surface is handed to
 			// the D3DImage at most once. It also means a frame presented during this pass waits
 			// for the next one.
-			int surface = Interlocked.Exchange(ref this.presentSurfacePtr, 0);
-			if (surface != 0)
+			IntPtr surface = Interlocked.Exchange(ref this.presentSurfacePtr, IntPtr.Zero);
+			if (surface != IntPtr.Zero)
 			{
 				this.d3dImage.Lock();
 				try
 				{
-					this.d3dImage.SetBackBuffer(D3DResourceType.IDirect3DSurface9, new IntPtr(surface));
+					this.d3dImage.SetBackBuffer(D3DResourceType.IDirect3DSurface9, surface);
 					this.d3dImage.AddDirtyRect(new Int32Rect(0, 0, this.d3dImage.PixelWidth, this.d3dImage.PixelHeight));
 					// A successful update resets the counter, so the next run of failures is
 					// logged again.

@@ -74,18 +74,30 @@ namespace Telvonex.RegistryAccess
             var keyStack = new Stack<RegistryKey>();
             // The hive root is never pushed, so it is never closed; only the keys opened here are.
             var rootKey = GetRootKey(registryHive);
-            foreach (var partialKeyName in pathSegments)
+            try
             {
-                // CreateSubKey opens existing segments and creates missing ones, and returns
-                // writable keys.
-                var registryKey = rootKey.CreateSubKey(partialKeyName);
-                if (registryKey == null)
+                foreach (var partialKeyName in pathSegments)
                 {
-                    throw new InvalidOperationException(
-                        StringFormat.InvariantCulture("Could not create the desired registry key {0} under {1}", partialKeyName, rootKey.Name));
+                    // CreateSubKey opens existing segments and creates missing ones, and returns
+                    // writable keys.
+                    var registryKey = rootKey.CreateSubKey(partialKeyName);
+                    if (registryKey == null)
+                    {
+                        throw new InvalidOperationException(
+                            StringFormat.InvariantCulture("Could not create the desired registry key {0} under {1}", partialKeyName, rootKey.Name));
+                    }
+                    keyStack.Push(registryKey);
+                    rootKey = registryKey;
                 }
-                keyStack.Push(registryKey);
-                rootKey = registryKey;
+            }
+            catch
+            {
+                // The keys opened before the failing segment are closed before the error goes on.
+                foreach (var openedKey in keyStack)
+                {
+                    openedKey.Close();
+                }
+                throw;
             }
             // Pop throws InvalidOperationException when pathSegments is empty. Otherwise the
             // deepest key is returned open, and the caller owns it.

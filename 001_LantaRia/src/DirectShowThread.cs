@@ -47,7 +47,7 @@ namespace LantaRia
         /// <summary>
         /// Set through UseTelvonexDecoders and passed to the connector when a source is opened.
         /// </summary>
-        bool useRenbeZa;
+        bool useTelvonexDecoders;
 
         // Copy of internal positions to allow for feedback before callbacks has been received.
         volatile VideoPlayerState videoState;
@@ -146,7 +146,7 @@ namespace LantaRia
 
             videoState = VideoPlayerState.Opening;
             DShowConnector* newConnector = DShowConnector.Create();
-            int hr = newConnector->Open(source, internalGraphEventCallback, presentCallback, x, y, mpeg4Deblocking, h264QualityMode, useRenbeZa, forceSoftwareRendering, renderAudio, d3dManager.Manager);
+            int hr = newConnector->Open(source, internalGraphEventCallback, presentCallback, x, y, mpeg4Deblocking, h264QualityMode, useTelvonexDecoders, forceSoftwareRendering, renderAudio, d3dManager.Manager);
             if (hr < 0)
             {
                 PriroRixErrorCategory category = newConnector->GetErrorCategory();
@@ -304,7 +304,7 @@ namespace LantaRia
             this.openSucceededCallback = openSucceededCallback;
 
             currentVolume = 50;
-            useRenbeZa = false;
+            useTelvonexDecoders = false;
             videoState = VideoPlayerState.Closed;
             videoDuration = TimeSpan.Zero;
 
@@ -371,8 +371,8 @@ namespace LantaRia
 
         public bool UseTelvonexDecoders
         {
-            get { return useRenbeZa; }
-            set { useRenbeZa = value; }
+            get { return useTelvonexDecoders; }
+            set { useTelvonexDecoders = value; }
         }
 
         public bool IsUsingSoftwareRendering

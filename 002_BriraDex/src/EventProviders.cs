@@ -119,7 +119,7 @@ namespace BriraDex
         }
     }
 
-    internal sealed partial class _ITelvonexKeyPadEventsEvents_EventProvider
+    internal sealed partial class _ITelvonexKeyPadEvents_EventProvider
     {
         // Its events name no member, so no sink is ever advised: only the connection point is
         // released.

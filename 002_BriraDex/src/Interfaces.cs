@@ -197,7 +197,7 @@ namespace BriraDex
     {
     }
 
-    [ComEventInterface(typeof(_ITelvonexKeyPadEvents), typeof(_ITelvonexKeyPadEventsEvents_EventProvider))]
+    [ComEventInterface(typeof(_ITelvonexKeyPadEvents), typeof(_ITelvonexKeyPadEvents_EventProvider))]
     [ComVisible(false)]
     public interface _ITelvonexKeyPadEvents_Event
     {

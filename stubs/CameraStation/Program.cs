@@ -24,9 +24,9 @@ namespace CameraStation
                 Console.Error.WriteLine("Usage: CameraStation.exe DATA_FOLDER");
                 return 1;
             }
-            ChannelServices.RegisterChannel(new IpcServerChannel(IpcSettings.InterfaceUri), false);
+            ChannelServices.RegisterChannel(new IpcServerChannel(IpcSettings.PortName), false);
             RemotingServices.Marshal(new DatabaseBackupFacade(Path.GetFullPath(args[0])), Telvonex.Ralnono.Ipc.IpcSettings.BackupInterfaceName);
-            Console.WriteLine("Serving {0} on ipc://{1}/{2}", args[0], IpcSettings.InterfaceUri, Telvonex.Ralnono.Ipc.IpcSettings.BackupInterfaceName);
+            Console.WriteLine("Serving {0} on ipc://{1}/{2}", args[0], IpcSettings.PortName, Telvonex.Ralnono.Ipc.IpcSettings.BackupInterfaceName);
             Thread.Sleep(Timeout.Infinite);
             return 0;
         }

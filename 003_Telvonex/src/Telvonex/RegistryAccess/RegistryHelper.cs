@@ -136,14 +136,14 @@ namespace Telvonex.RegistryAccess
             }
             // Only the last pushed entry can be null, so the closing loop never meets null. An
             // empty path throws here as well.
-            var installPathKeyRoot = keyStack.Pop();
+            var openedRegistryKey = keyStack.Pop();
             // close all but the deepest key
             while (keyStack.Count != 0)
             {
                 var partialRootKey = keyStack.Pop();
                 partialRootKey.Close();
             }
-            return installPathKeyRoot;
+            return openedRegistryKey;
         }
 
         /// <summary>

@@ -165,12 +165,12 @@ namespace Telvonex.Ralnono.RegistryAccess
         {
             // Starts as null so an absent value stays null instead of becoming default(ProxyType).
             var proxyType = new ProxyType?();
-            var temp = localMachineRoot.GetInteger(RalnonoServerRegistryKeys.ProxyTypeKey);
-            if (temp.HasValue)
+            var storedValue = localMachineRoot.GetInteger(RalnonoServerRegistryKeys.ProxyTypeKey);
+            if (storedValue.HasValue)
             {
                 // Cast without a range check: any stored integer comes through, including ones
                 // that match no named ProxyType member.
-                proxyType = (ProxyType)temp.Value;
+                proxyType = (ProxyType)storedValue.Value;
             }
             return proxyType;
         }
@@ -207,13 +207,13 @@ namespace Telvonex.Ralnono.RegistryAccess
         public int? GetProxyPort()
         {
             int? proxyPort = null;
-            var temp = localMachineRoot.GetInteger(RalnonoServerRegistryKeys.ProxyPortKey);
+            var storedValue = localMachineRoot.GetInteger(RalnonoServerRegistryKeys.ProxyPortKey);
             // Stored 8080 returns 8080, but stored 0 returns null, the same as an absent value. A
             // port written as 0 therefore reads back as unset.
-            if (temp.HasValue)
+            if (storedValue.HasValue)
             {
                 // Don't return zero value
-                proxyPort = temp.Value == 0 ? null : temp;
+                proxyPort = storedValue.Value == 0 ? null : storedValue;
             }
             return proxyPort;
         }

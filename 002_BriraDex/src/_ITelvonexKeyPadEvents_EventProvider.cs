@@ -2,7 +2,7 @@ namespace BriraDex {
     using System.Runtime.InteropServices;
     
     
-    internal sealed partial class _ITelvonexKeyPadEventsEvents_EventProvider : _ITelvonexKeyPadEvents_Event, System.IDisposable {
+    internal sealed partial class _ITelvonexKeyPadEvents_EventProvider : _ITelvonexKeyPadEvents_Event, System.IDisposable {
         
         private System.Runtime.InteropServices.ComTypes.IConnectionPointContainer m_ConnectionPointContainer;
         
@@ -24,7 +24,7 @@ namespace BriraDex {
         /// Init runs. The cast throws InvalidCastException if the container lacks
         /// IConnectionPointContainer.
         /// </summary>
-        public _ITelvonexKeyPadEventsEvents_EventProvider(object container) {
+        public _ITelvonexKeyPadEvents_EventProvider(object container) {
             this.m_ConnectionPointContainer = ((System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)(container));
         }
         

@@ -141,9 +141,6 @@ namespace LantaRia
         // Main dispatcher thread
         unsafe void DispatchWorker()
         {
-            WorkItem item = null;
-            Exception workException = null;
-
             while (!shouldQuit)
             {
                 // Wait for a work item to arrive or until timeout so that periodic tasks may be performed.
@@ -177,7 +174,7 @@ namespace LantaRia
                     while (workItems.Count > 0)
                     {
                         // Dequeue the work item
-                        item = workItems.First.Value;
+                        WorkItem item = workItems.First.Value;
                         workItems.RemoveFirst();
 
                         // The lock is released while the item runs so callers can keep queueing;
@@ -205,9 +202,8 @@ namespace LantaRia
                         }
                         catch (Exception ex)
                         {
-                            workException = ex;
-                            log.DebugFormat("Work item exception {0}", workException);
-                            item.error = workException;
+                            log.DebugFormat("Work item exception {0}", ex);
+                            item.error = ex;
                         }
 
                         // Signal that we are done with the workitem (all callbacks calls waits on eventhandles first to/before end is called)
@@ -234,7 +230,6 @@ namespace LantaRia
         private void PostItemCallback(Object state)
         {
             WorkItem item = (WorkItem)state;
-            Exception workException = null;
 
             // Execute item
             try
@@ -245,7 +240,6 @@ namespace LantaRia
             }
             catch (Exception ex)
             {
-                workException = ex;
                 if (log.IsErrorEnabled)
                     log.ErrorFormat("Work item callback throwed an exception, {0}", ex);
             }
@@ -308,9 +302,7 @@ namespace LantaRia
         // All workitems should have an EndWorkItem method. Use DoWorkItem for simpler blocking call semantics
         public Object EndWorkItem(IAsyncResult ar)
         {
-            WorkItem item = null;
-
-            item = (WorkItem)ar;
+            WorkItem item = (WorkItem)ar;
 
             // Does not wait; only valid after completion, as DoWorkItem ensures and as the
             // completion callback guarantees.
@@ -330,14 +322,12 @@ namespace LantaRia
         // Mimick regular method calling semantics, simply wait until completion... Blocks the calling thread.
         public Object DoWorkItem(Delegate work, params Object[] parameters)
         {
-            IAsyncResult ar = null;
-
-            ar = BeginWorkItem(work, null, null, parameters);
+            IAsyncResult ar = BeginWorkItem(work, null, null, parameters);
             using ((WorkItem)ar)
             {
                 // Waits with no timeout; calling this from the dispatcher thread itself would
                 // deadlock.
-                ar.AsyncWaitHandle.WaitOne(-1, true);
+                ar.AsyncWaitHandle.WaitOne(Timeout.Infinite, true);
                 return EndWorkItem(ar);
             }
         }

@@ -220,8 +220,7 @@ namespace LantaRia
             {
                 // The native position is in 100 ns units, which match TimeSpan ticks one to one,
                 // so 10,000,000 means one second.
-                Int64 hns = connector->GetPosition();
-                position = TimeSpan.FromTicks(hns);
+                position = TimeSpan.FromTicks(connector->GetPosition());
             }
             else
             {
@@ -274,8 +273,7 @@ namespace LantaRia
         {
             if (connector != null)
             {
-                TimeSpan liveposition = TimeSpan.FromTicks(connector->GetPosition());
-                videoPosition = liveposition;
+                videoPosition = TimeSpan.FromTicks(connector->GetPosition());
             }
         }
 
@@ -284,8 +282,7 @@ namespace LantaRia
         {
             if (pendingPosition.HasValue)
             {
-                TimeSpan fixedPosition = pendingPosition.Value;
-                this.videoPosition = fixedPosition;
+                this.videoPosition = pendingPosition.Value;
             }
             // Cleared even without a value; from then on Position returns the live cached value
             // again.
@@ -435,7 +432,7 @@ namespace LantaRia
                 if (dshowDispatcher != null)
                 {
                     // Set a temporary value pending seek completion
-                    pendingPosition = new TimeSpan?(value);
+                    pendingPosition = value;
 
                     // Start async seek, the cached position is updated in the position changed callback
                     object[] args = new object[] { value };

@@ -327,8 +327,7 @@ namespace LantaRia
 
 				this.adapterTimer = new DispatcherTimer();
 				this.adapterTimer.Tick += new EventHandler(this.AdapterTimerUpdate);
-				TimeSpan timerSpan = TimeSpan.FromMilliseconds(500);
-				this.adapterTimer.Interval = timerSpan;
+				this.adapterTimer.Interval = TimeSpan.FromMilliseconds(500);
 
 				this.Loaded += new RoutedEventHandler(this.HandleLoaded);
 				this.Unloaded += new RoutedEventHandler(this.HandleUnloaded);
@@ -666,27 +665,24 @@ namespace LantaRia
 				// so BeginOpen needs an element that is shown on screen.
 				Point origin = this.PointToScreen(new Point(0, 0));
 
-				int useSoftwareRendering;
+				bool usingSoftware;
 
 				// Hardware rendering is used only when WPF reports tier 1 or higher and software
 				// rendering is not forced. The decision is made at each open, so changing
 				// ForceSoftwareRendering affects only later opens.
 				if (PriroRixElement.tier != 0 && !this.forceSoftwareRendering)
-					useSoftwareRendering = 0;
+					usingSoftware = false;
 				else
-					useSoftwareRendering = 1;
+					usingSoftware = true;
 
-				bool usingSoftware = useSoftwareRendering != 0;
-
-				IAsyncResult asyncresult = this.directShowHandler.BeginOpen(source, 
-																			callback, 
-																			userState, 
-																			origin, 
-																			this.mpeg4Deblocking, 
-																			this.h264QualityMode, 
-																			usingSoftware, 
-																			this.renderAudio);
-				return asyncresult;
+				return this.directShowHandler.BeginOpen(source, 
+														callback, 
+														userState, 
+														origin, 
+														this.mpeg4Deblocking, 
+														this.h264QualityMode, 
+														usingSoftware, 
+														this.renderAudio);
 			}
 			else
 			{
@@ -825,9 +821,7 @@ namespace LantaRia
 		{
 			get
 			{
-				bool returnValue = this.useTelvonexDecoders;
-
-				return returnValue;
+				return this.useTelvonexDecoders;
 			}
 			set
 			{
@@ -845,8 +839,7 @@ namespace LantaRia
 		{
 			get
 			{
-				bool returnValue = this.renderAudio;
-				return returnValue;
+				return this.renderAudio;
 			}
 			set
 			{
@@ -862,8 +855,7 @@ namespace LantaRia
 		{
 			get
 			{
-				bool returnValue = this.forceSoftwareRendering;
-				return returnValue;
+				return this.forceSoftwareRendering;
 			}
 			set
 			{
@@ -896,9 +888,7 @@ namespace LantaRia
 		{
 			get
 			{
-				bool returnValue = this.mpeg4Deblocking;
-
-				return returnValue;
+				return this.mpeg4Deblocking;
 			}
 			set
 			{
@@ -914,8 +904,7 @@ namespace LantaRia
 		{
 			get
 			{
-				H264QualityMode returnValue = this.h264QualityMode;
-				return returnValue;
+				return this.h264QualityMode;
 			}
 			set
 			{

@@ -32,10 +32,10 @@ namespace BriraDex
         {
             System.Runtime.InteropServices.ComTypes.IConnectionPoint pConnectionPoint = null;
 
-            System.Guid EventsGuid = new System.Guid(new byte[] { 114, 162, 18, 79, 143, 141, 234, 72, 190, 194, 184, 159, 180, 74, 0, 175 });
+            System.Guid EventsGuid = typeof(_ITelvonexJogShuttleEvents).GUID;
 
             m_ConnectionPointContainer.FindConnectionPoint(ref EventsGuid, out pConnectionPoint);
-            m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)pConnectionPoint;
+            m_ConnectionPoint = pConnectionPoint;
             m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 

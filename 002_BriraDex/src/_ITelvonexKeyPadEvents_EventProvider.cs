@@ -13,9 +13,9 @@ namespace BriraDex {
         private void Init() {
             System.Runtime.InteropServices.ComTypes.IConnectionPoint pConnectionPoint = null;
             // Identifies the outgoing event interface whose connection point is looked up.
-            System.Guid tmp = new System.Guid(new byte[] { 253, 175, 53, 103, 252, 110, 15, 73, 190, 217, 24, 249, 209, 123, 142, 59 });
-            this.m_ConnectionPointContainer.FindConnectionPoint(ref tmp, out pConnectionPoint);
-            this.m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(pConnectionPoint));
+            System.Guid eventsGuid = typeof(_ITelvonexKeyPadEvents).GUID;
+            this.m_ConnectionPointContainer.FindConnectionPoint(ref eventsGuid, out pConnectionPoint);
+            this.m_ConnectionPoint = pConnectionPoint;
             this.m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
         

@@ -13,10 +13,10 @@ namespace BriraDex
         void Init()
         {
             IConnectionPoint pCP = null;
-            Guid guid = new Guid(new byte[] { 0xFE, 0xA3, 0x15, 0x78, 0x60, 0x7D, 0xF7, 0x41, 0x81, 0x3E, 0x79, 0x43, 0x7A, 0xA4, 0x7B, 0x4D });
+            Guid guid = typeof(_ITelvonexKeyPadHandlerEvents).GUID;
             // A failing HRESULT, such as no matching connection point, surfaces as a COMException.
             m_ConnectionPointContainer.FindConnectionPoint(ref guid, out pCP);
-            m_ConnectionPoint = (IConnectionPoint)pCP;
+            m_ConnectionPoint = pCP;
             m_aEventSinkHelpers = new ArrayList();
         }
         public _ITelvonexKeyPadHandlerEvents_EventProvider(object pUnk)

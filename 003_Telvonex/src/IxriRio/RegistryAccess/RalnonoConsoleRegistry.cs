@@ -20,10 +20,9 @@ namespace IxriRio.RegistryAccess
         {
             // The accessor is built for the product's major version, so settings are read and
             // written for the running product's version.
-            int majorVersion = TelvonexEnvironment.ProductMajorVersion;
             // Server stays null until Initialize runs, and every Operations method dereferences
             // it, so this must run before any setting is changed.
-            Server = new RalnonoServerRegistryAccessor(majorVersion, true);
+            Server = new RalnonoServerRegistryAccessor(TelvonexEnvironment.ProductMajorVersion, true);
         }
     }
 }

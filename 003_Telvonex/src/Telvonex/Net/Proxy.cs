@@ -33,8 +33,7 @@ namespace Telvonex.Net
         {
             get
             {
-                var proxy = WebRequest.GetSystemWebProxy();
-                return proxy;
+                return WebRequest.GetSystemWebProxy();
             }
         }
 
@@ -49,8 +48,7 @@ namespace Telvonex.Net
         {
             var bypassExpressions = MakeRegExByPassList(bypassList);
             // Address and port are joined as host:port; proxyhost and 3128 give proxyhost:3128.
-            var webProxy = new WebProxy(address + ":" + port, bypassLocal, bypassExpressions);
-            return webProxy;
+            return new WebProxy(address + ":" + port, bypassLocal, bypassExpressions);
         }
 
         private static string[] MakeRegExByPassList(string bypassList)

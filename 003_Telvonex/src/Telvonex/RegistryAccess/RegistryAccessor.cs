@@ -169,8 +169,7 @@ namespace Telvonex.RegistryAccess
             }
             // Returns null when the value does not exist. REG_EXPAND_SZ values come back with
             // environment variables already expanded.
-            var value = registryKey.GetValue(keyName);
-            return value;
+            return registryKey.GetValue(keyName);
         }
 
         /// <summary>
@@ -238,8 +237,7 @@ namespace Telvonex.RegistryAccess
                 throw new ArgumentNullException("keyName");
             }
             // Stored as DWORD 1 or 0, so GetBoolean can read it back.
-            int intVal = (value ? 1 : 0);
-            Set(keyName, intVal, RegistryValueKind.DWord);
+            Set(keyName, value ? 1 : 0, RegistryValueKind.DWord);
         }
     }
 }

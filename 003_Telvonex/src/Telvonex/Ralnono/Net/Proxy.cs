@@ -22,16 +22,14 @@ namespace Telvonex.Ralnono.Net
     {
       get
       {
-        IWebProxy systemProxy = WebRequest.GetSystemWebProxy();
-        return systemProxy;
+        return WebRequest.GetSystemWebProxy();
       }
     }
 
     public static IWebProxy GetManualProxy(string address, int port, string bypassList, bool bypassLocal)
     {
       string[] theBypassRegExs = MakeRegExByPassList(bypassList);
-      WebProxy theResultProxy = new WebProxy(address + ":" + port, bypassLocal, theBypassRegExs);
-      return theResultProxy;
+      return new WebProxy(address + ":" + port, bypassLocal, theBypassRegExs);
     }
 
     private static string[] MakeRegExByPassList(string bypassList)

@@ -164,7 +164,7 @@ namespace Telvonex.Ralnono.RegistryAccess
         public ProxyType? GetProxyType()
         {
             // Starts as null so an absent value stays null instead of becoming default(ProxyType).
-            var proxyType = new ProxyType?();
+            ProxyType? proxyType = null;
             var storedValue = localMachineRoot.GetInteger(RalnonoServerRegistryKeys.ProxyTypeKey);
             if (storedValue.HasValue)
             {
@@ -189,8 +189,7 @@ namespace Telvonex.Ralnono.RegistryAccess
         /// </summary>
         public string GetProxyHost()
         {
-            var value = localMachineRoot.GetString(RalnonoServerRegistryKeys.ProxyHostKey);
-            return value;
+            return localMachineRoot.GetString(RalnonoServerRegistryKeys.ProxyHostKey);
         }
 
         /// <summary>
@@ -234,8 +233,7 @@ namespace Telvonex.Ralnono.RegistryAccess
         public string GetProxyExceptions()
         {
             // Returned unparsed; null when absent.
-            var value = localMachineRoot.GetString(RalnonoServerRegistryKeys.ProxyExceptionKey);
-            return value;
+            return localMachineRoot.GetString(RalnonoServerRegistryKeys.ProxyExceptionKey);
         }
 
         /// <summary>
@@ -253,8 +251,7 @@ namespace Telvonex.Ralnono.RegistryAccess
         {
             // Only DWORD 0 or 1 is accepted. Any other number, for example 2, throws
             // InvalidRegistryValueException instead of being read as true.
-            var value = localMachineRoot.GetBoolean(RalnonoServerRegistryKeys.ProxyBypassLocalsKey);
-            return value;
+            return localMachineRoot.GetBoolean(RalnonoServerRegistryKeys.ProxyBypassLocalsKey);
         }
 
         /// <summary>
@@ -272,8 +269,7 @@ namespace Telvonex.Ralnono.RegistryAccess
         public int? GetBackupCount()
         {
             // Returned as stored; zero and negative counts are not filtered here.
-            var value = localMachineRoot.GetInteger(RalnonoServerRegistryKeys.BackupCountKey);
-            return value;
+            return localMachineRoot.GetInteger(RalnonoServerRegistryKeys.BackupCountKey);
         }
 
         /// <summary>
@@ -290,8 +286,7 @@ namespace Telvonex.Ralnono.RegistryAccess
         public string GetBackupDirectory()
         {
             // The path is checked for neither existence nor format, on read or on write.
-            var value = localMachineRoot.GetString(RalnonoServerRegistryKeys.BackupDirKey);
-            return value;
+            return localMachineRoot.GetString(RalnonoServerRegistryKeys.BackupDirKey);
         }
 
         /// <summary>
@@ -393,8 +388,7 @@ namespace Telvonex.Ralnono.RegistryAccess
         /// </summary>
         public bool? GetUseTradeshowProfiles()
         {
-            var value = localMachineRoot.GetBoolean(RalnonoServerRegistryKeys.UseTradeshowProfilesKey);
-            return value;
+            return localMachineRoot.GetBoolean(RalnonoServerRegistryKeys.UseTradeshowProfilesKey);
         }
 
         /// <summary>

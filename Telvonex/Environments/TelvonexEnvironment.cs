@@ -102,11 +102,10 @@ namespace Telvonex.Environments
         {
             get
             {
-                var commonApplicationDataFolder = CommonApplicationDataFolderPath;
                 // Appends CompanyName to the common data folder, for example that folder plus
                 // Telvonex Communications. Before Initialize, CompanyName is null and Path.Combine
                 // throws ArgumentNullException.
-                return Path.Combine(commonApplicationDataFolder, CompanyName);
+                return Path.Combine(CommonApplicationDataFolderPath, CompanyName);
             }
         }
 

@@ -33,9 +33,9 @@ namespace Telvonex.Ralnono.Ipc
       }
     }
 
-    private static Uri CombineChannelAndInterfaceName(string channel)
+    private static Uri CombineChannelAndInterfaceName(string interfaceName)
     {
-      return new Uri(RalnonoIpcSettings.RalnonoServerIpcChannel + "/" + channel);
+      return new Uri(RalnonoIpcSettings.RalnonoServerIpcChannel + "/" + interfaceName);
     }
   }
 }

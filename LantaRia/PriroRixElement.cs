@@ -665,15 +665,10 @@ namespace LantaRia
 				// so BeginOpen needs an element that is shown on screen.
 				Point origin = this.PointToScreen(new Point(0, 0));
 
-				bool usingSoftware;
-
 				// Hardware rendering is used only when WPF reports tier 1 or higher and software
 				// rendering is not forced. The decision is made at each open, so changing
 				// ForceSoftwareRendering affects only later opens.
-				if (PriroRixElement.tier != 0 && !this.forceSoftwareRendering)
-					usingSoftware = false;
-				else
-					usingSoftware = true;
+				bool usingSoftware = PriroRixElement.tier == 0 || this.forceSoftwareRendering;
 
 				return this.directShowHandler.BeginOpen(source, 
 														callback, 
